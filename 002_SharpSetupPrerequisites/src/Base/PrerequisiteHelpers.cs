@@ -156,7 +156,7 @@ namespace SharpSetup.Prerequisites.Base
 
       // Find the special directory where we will store our providers
       List<string> potentialLocations = new List<string>();
-      potentialLocations.Add(Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\SharpSetup\\SpecialDirectories", "Prerequisites", "") as string ?? Environment.CurrentDirectory);
+      potentialLocations.Add(Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\SharpSetup\\SpecialDirectories", "Prerequisites", null) as string ?? Environment.CurrentDirectory);
       potentialLocations.Add(Environment.CurrentDirectory);
       potentialLocations.Add(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location));
 
