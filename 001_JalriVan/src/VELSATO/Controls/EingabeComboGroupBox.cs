@@ -7,34 +7,20 @@ namespace VELSATO.Controls
     /// <summary>
     /// A group titled ValueName with a drop-down list of ComboItems and Read/Save buttons.
     /// </summary>
-    public class EingabeComboGroupBox : UserControl
+    public class EingabeComboGroupBox : EingabeGroupBox
     {
-        private readonly GroupBox grpValue = new GroupBox();
-        private readonly ComboBox cmbValue = new ComboBox();
-        private readonly Button btnRead = new Button();
-        private readonly Button btnSave = new Button();
+        private readonly ComboBox cmbValue;
 
-        public event EventHandler Read_Click;
-        public event EventHandler Save_Click;
-
-        public EingabeComboGroupBox()
+        public EingabeComboGroupBox() : this(new ComboBox())
         {
-            grpValue.Dock = DockStyle.Fill;
-            cmbValue.DropDownStyle = ComboBoxStyle.DropDownList;
-            cmbValue.SetBounds(6, 19, 120, 21);
-            btnRead.Text = "Read";
-            btnRead.Click += (sender, e) => Read_Click?.Invoke(this, e);
-            btnSave.Text = "Save";
-            btnSave.Click += (sender, e) => Save_Click?.Invoke(this, e);
-            ButtonWidth = 54;
-            grpValue.Controls.AddRange(new Control[] { cmbValue, btnRead, btnSave });
-            Controls.Add(grpValue);
         }
 
-        public string ValueName
+        private EingabeComboGroupBox(ComboBox Input) : base(Input)
         {
-            get { return grpValue.Text; }
-            set { grpValue.Text = value; }
+            cmbValue = Input;
+            cmbValue.DropDownStyle = ComboBoxStyle.DropDownList;
+            cmbValue.SetBounds(6, 19, 120, 21);
+            ButtonWidth = 54;
         }
 
         public string[] ComboItems
@@ -70,18 +56,6 @@ namespace VELSATO.Controls
                 btnRead.SetBounds(132, 18, value, 23);
                 btnSave.SetBounds(136 + value, 18, value, 23);
             }
-        }
-
-        public bool ShowReadButton
-        {
-            get { return btnRead.Visible; }
-            set { btnRead.Visible = value; }
-        }
-
-        public bool ShowSaveButton
-        {
-            get { return btnSave.Visible; }
-            set { btnSave.Visible = value; }
         }
     }
 }

@@ -6,34 +6,20 @@ namespace VELSATO.Controls
     /// <summary>
     /// A group titled ValueName with a number box from MinValue to MaxValue and Read/Save buttons.
     /// </summary>
-    public class EingabeNumberGroupBox : UserControl
+    public class EingabeNumberGroupBox : EingabeGroupBox
     {
-        private readonly GroupBox grpValue = new GroupBox();
-        private readonly NumericUpDown numValue = new NumericUpDown();
-        private readonly Button btnRead = new Button();
-        private readonly Button btnSave = new Button();
+        private readonly NumericUpDown numValue;
 
-        public event EventHandler Read_Click;
-        public event EventHandler Save_Click;
-
-        public EingabeNumberGroupBox()
+        public EingabeNumberGroupBox() : this(new NumericUpDown())
         {
-            grpValue.Dock = DockStyle.Fill;
-            numValue.SetBounds(6, 19, 80, 20);
-            btnRead.SetBounds(130, 17, 54, 23);
-            btnRead.Text = "Read";
-            btnRead.Click += (sender, e) => Read_Click?.Invoke(this, e);
-            btnSave.SetBounds(190, 17, 54, 23);
-            btnSave.Text = "Save";
-            btnSave.Click += (sender, e) => Save_Click?.Invoke(this, e);
-            grpValue.Controls.AddRange(new Control[] { numValue, btnRead, btnSave });
-            Controls.Add(grpValue);
         }
 
-        public string ValueName
+        private EingabeNumberGroupBox(NumericUpDown Input) : base(Input)
         {
-            get { return grpValue.Text; }
-            set { grpValue.Text = value; }
+            numValue = Input;
+            numValue.SetBounds(6, 19, 80, 20);
+            btnRead.SetBounds(130, 17, 54, 23);
+            btnSave.SetBounds(190, 17, 54, 23);
         }
 
         public short MinValue
@@ -52,18 +38,6 @@ namespace VELSATO.Controls
         {
             get { return (short)numValue.Value; }
             set { numValue.Value = value; }
-        }
-
-        public bool ShowReadButton
-        {
-            get { return btnRead.Visible; }
-            set { btnRead.Visible = value; }
-        }
-
-        public bool ShowSaveButton
-        {
-            get { return btnSave.Visible; }
-            set { btnSave.Visible = value; }
         }
     }
 }

@@ -1,0 +1,48 @@
+using System;
+using System.Windows.Forms;
+
+namespace VELSATO.Controls
+{
+    /// <summary>
+    /// A group titled ValueName with Read and Save buttons, shown per ShowReadButton and
+    /// ShowSaveButton, that raise Read_Click and Save_Click. The input stands in front of them.
+    /// </summary>
+    public class EingabeGroupBox : UserControl
+    {
+        protected readonly GroupBox grpValue = new GroupBox();
+        protected readonly Button btnRead = new Button();
+        protected readonly Button btnSave = new Button();
+
+        public event EventHandler Read_Click;
+        public event EventHandler Save_Click;
+
+        public EingabeGroupBox(Control Input)
+        {
+            grpValue.Dock = DockStyle.Fill;
+            btnRead.Text = "Read";
+            btnRead.Click += (sender, e) => Read_Click?.Invoke(this, e);
+            btnSave.Text = "Save";
+            btnSave.Click += (sender, e) => Save_Click?.Invoke(this, e);
+            grpValue.Controls.AddRange(new Control[] { Input, btnRead, btnSave });
+            Controls.Add(grpValue);
+        }
+
+        public string ValueName
+        {
+            get { return grpValue.Text; }
+            set { grpValue.Text = value; }
+        }
+
+        public bool ShowReadButton
+        {
+            get { return btnRead.Visible; }
+            set { btnRead.Visible = value; }
+        }
+
+        public bool ShowSaveButton
+        {
+            get { return btnSave.Visible; }
+            set { btnSave.Visible = value; }
+        }
+    }
+}
