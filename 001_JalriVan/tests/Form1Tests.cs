@@ -41,7 +41,7 @@ namespace JalriVan.Tests
         [Fact]
         public void PrinterInfoShowsIdentityEnergyPartialEraseAndMaterial()
         {
-            using (new TestPrinter(more: "energy=+007\nmaterial=3\nerasetype=1\nerasearea=051050421100\n"))
+            using (new TestPrinter(more: "energy=+050\nmaterial=3\nerasetype=1\nerasearea=051050421100\n"))
             using (FormDriver driver = new FormDriver())
             {
                 string info = driver.Get<TextBox>("txtInfo").Text;
@@ -50,7 +50,7 @@ namespace JalriVan.Tests
                 {
                     Assert.Contains(line, info);
                 }
-                Assert.Equal(7, driver.Get<EingabeNumberGroupBox>("numPrintEnergy").Value);
+                Assert.Equal(20, driver.Get<EingabeNumberGroupBox>("numPrintEnergy").Value);
                 Assert.Equal("BLACK TYPE 2", driver.Get<EingabeComboGroupBox>("grpTrwMaterialType").SelectedName);
                 Assert.True(driver.Get<CheckBox>("chkPartialErase").Checked);
                 Assert.Equal(new decimal[] { 5, 1050, 42, 1100 },

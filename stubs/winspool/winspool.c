@@ -6,8 +6,8 @@
  * Printers are folders under $WINSPOOL_DIR, named as the printer. In a printer's folder:
  *   <value>.value  one driver setting (GetPrinterData/SetPrinterData): 4 bytes type, then data;
  *   printer.txt    the printer: key=value lines the user writes (firmware, serial, ip, mask,
- *                  mac) and the settings the commands change (energy, erasetype, erasearea,
- *                  material, status);
+ *                  mac, status: the status byte it answers, 0 when absent) and the settings
+ *                  the commands change (energy, erasetype, erasearea, material);
  *   flash.bin      the flash image that the bootloader programmed.
  * The bytes written are the printer's command stream; each query queues its answer, computed
  * from printer.txt, and ReadPrinter returns it. Unknown commands get no answer. After ESC $R

@@ -20,11 +20,29 @@ namespace VELSATO.Controls
         {
             grpValue.Dock = DockStyle.Fill;
             btnRead.Text = "Read";
-            btnRead.Click += (sender, e) => Read_Click?.Invoke(this, e);
+            btnRead.Click += btnRead_Click;
             btnSave.Text = "Save";
-            btnSave.Click += (sender, e) => Save_Click?.Invoke(this, e);
+            btnSave.Click += btnSave_Click;
             grpValue.Controls.AddRange(new Control[] { Input, btnRead, btnSave });
             Controls.Add(grpValue);
+        }
+
+        private void btnRead_Click(object sender, EventArgs e)
+        {
+            EventHandler handler = Read_Click;
+            if (handler != null)
+            {
+                handler(this, e);
+            }
+        }
+
+        private void btnSave_Click(object sender, EventArgs e)
+        {
+            EventHandler handler = Save_Click;
+            if (handler != null)
+            {
+                handler(this, e);
+            }
         }
 
         public string ValueName

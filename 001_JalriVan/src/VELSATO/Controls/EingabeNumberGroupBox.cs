@@ -5,6 +5,7 @@ namespace VELSATO.Controls
 {
     /// <summary>
     /// A group titled ValueName with a number box from MinValue to MaxValue and Read/Save buttons.
+    /// A Value outside that range is shown as the nearest bound.
     /// </summary>
     public class EingabeNumberGroupBox : EingabeGroupBox
     {
@@ -37,7 +38,7 @@ namespace VELSATO.Controls
         public short Value
         {
             get { return (short)numValue.Value; }
-            set { numValue.Value = value; }
+            set { numValue.Value = Math.Min(Math.Max(value, numValue.Minimum), numValue.Maximum); }
         }
     }
 }

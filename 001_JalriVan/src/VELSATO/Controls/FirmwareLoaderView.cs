@@ -29,7 +29,7 @@ namespace VELSATO.Controls
             prgLoad.SetBounds(6, 47, 178, 23);
             btnLoad.SetBounds(190, 47, 54, 23);
             btnLoad.Text = "Load";
-            btnLoad.Click += (sender, e) => Firmware_Load_Click?.Invoke(this, e);
+            btnLoad.Click += btnLoad_Click;
             chkUseRomBootloader.SetBounds(6, 72, 178, 17);
             chkUseRomBootloader.Text = "Use ROM bootloader";
             grpLoader.Controls.AddRange(new Control[] { txtFilename, btnBrowse, prgLoad, btnLoad, chkUseRomBootloader });
@@ -46,6 +46,15 @@ namespace VELSATO.Controls
                 {
                     FirmwareFilename = dlg.FileName;
                 }
+            }
+        }
+
+        private void btnLoad_Click(object sender, EventArgs e)
+        {
+            EventHandler handler = Firmware_Load_Click;
+            if (handler != null)
+            {
+                handler(this, e);
             }
         }
 

@@ -163,7 +163,11 @@ namespace VELSATO.Interface
 
         protected void OnDataReceived(DataReceivedEventArgs e)
         {
-            DataReceived?.Invoke(this, e);
+            DataReceivedEventHandler handler = DataReceived;
+            if (handler != null)
+            {
+                handler(this, e);
+            }
         }
     }
 
