@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -41,7 +42,7 @@ namespace JalriVan.Tests
         [Fact]
         public void PrinterInfoShowsIdentityEnergyPartialEraseAndMaterial()
         {
-            using (new TestPrinter(more: "energy=+050\nmaterial=3\nerasetype=1\nerasearea=051050421100\n"))
+            using (new TestPrinter(more: "energy=+050\nmaterial=3\nerasetype=2\nerasearea=051050421100\n"))
             using (FormDriver driver = new FormDriver())
             {
                 string info = driver.Get<TextBox>("txtInfo").Text;
@@ -125,7 +126,7 @@ namespace JalriVan.Tests
                     driver.Get<NumericUpDown>("numEraseStart").Value = 1000;
                     driver.Get<NumericUpDown>("numEraseEnd").Value = 1150;
                     driver.Call("btnSaveErase_Click");
-                    Assert.Equal("1", printer.State("erasetype"));
+                    Assert.Equal("2", printer.State("erasetype"));
                     Assert.Equal("101000801150", printer.State("erasearea"));
                 }
                 using (FormDriver driver = new FormDriver())
@@ -138,7 +139,7 @@ namespace JalriVan.Tests
                     driver.Get<NumericUpDown>("numEraseStart").Value = 200;
                     driver.Get<NumericUpDown>("numEraseEnd").Value = 800;
                     driver.Call("btnSaveErase_Click");
-                    Assert.Equal("0", printer.State("erasetype"));
+                    Assert.Equal("1", printer.State("erasetype"));
                     Assert.Equal("000200960800", printer.State("erasearea"));
                     Assert.Empty(driver.Dialogs);
                 }
@@ -258,7 +259,16 @@ namespace JalriVan.Tests
                 loader.FirmwareFilename = Path.Combine(printer.Folder, "printer.txt");
                 driver.Call("frmLoader_Firmware_Load_Click");
                 Assert.True(loader.Enabled);
-                Assert.Equal(new[] { "Firmwarefile does not exist!", "Firmwarefile could not be loaded!" }, driver.Dialogs);
+
+                // The ROM bootloader's reboot command fails: the printer is switched off.
+                loader.FirmwareFilename = Path.Combine(printer.Folder, "..", "firmware.hex");
+                File.WriteAllText(loader.FirmwareFilename, IntelHex(new byte[16]));
+                File.Delete(Path.Combine(printer.Folder, "printer.txt"));
+                loader.UseRomBootloader = true;
+                driver.Call("frmLoader_Firmware_Load_Click");
+                Assert.True(loader.Enabled);
+                Assert.Null(driver.Get<object>("_PInterface"));
+                Assert.Equal(new[] { "Firmwarefile does not exist!", "Firmwarefile could not be loaded!", "Firmwarefile could not be loaded!" }, driver.Dialogs);
                 Assert.False(File.Exists(Path.Combine(printer.Folder, "flash.bin")));
             }
         }
@@ -267,22 +277,46 @@ namespace JalriVan.Tests
     public class InterfaceTests
     {
         /// <summary>
-        /// A printer that takes every command and never answers.
+        /// A printer that answers each command with the next of Answers (null or none: no answer)
+        /// and keeps what was written; with Broken set, every write fails.
         /// </summary>
-        class SilentInterface : BasicInterface
+        class ScriptedInterface : BasicInterface
         {
+            static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
+            public readonly Queue<string> Answers = new Queue<string>();
+            public readonly List<string> Written = new List<string>();
+            public bool Broken;
+            byte[] pending = new byte[0];
+
             protected override bool OpenTransport() { return true; }
             protected override void CloseTransport() { }
-            protected override bool WriteTransport(byte[] Data, int Length) { return true; }
-            protected override int ReadTransport(byte[] Buffer, int Offset, int Count) { return 0; }
+            protected override bool WriteTransport(byte[] Data, int Length)
+            {
+                Written.Add(Latin1.GetString(Data, 0, Length));
+                string answer = Answers.Count > 0 ? Answers.Dequeue() : null;
+                pending = answer == null ? new byte[0] : Latin1.GetBytes(answer);
+                return !Broken;
+            }
+            protected override int ReadTransport(byte[] Buffer, int Offset, int Count)
+            {
+                int n = Math.Min(Count, pending.Length);
+                Array.Copy(pending, 0, Buffer, Offset, n);
+                pending = pending.Skip(n).ToArray();
+                return n;
+            }
+        }
+
+        static EasyPrinterComm Connect(ScriptedInterface port)
+        {
+            port.Timeout = 100;
+            port.OpenPort();
+            return new EasyPrinterComm { ComPort = port, WaitForAnswer = true };
         }
 
         [Fact]
         public void ASilentPrinterEndsInAnErrorNotAHang()
         {
-            SilentInterface port = new SilentInterface { Timeout = 100 };
-            port.OpenPort();
-            EasyPrinterComm printer = new EasyPrinterComm { ComPort = port, WaitForAnswer = true };
+            EasyPrinterComm printer = Connect(new ScriptedInterface());
             string firmware = "";
             int energy = 0;
             byte[] answer = new byte[1];
@@ -291,6 +325,46 @@ namespace JalriVan.Tests
             Assert.NotEqual(0, printer.GetFirmware(ref firmware));
             Assert.NotEqual(0, printer.GetPrintEnergy(ref energy));
             Assert.NotEqual(0, printer.ReadPrinterData(ref answer, 1, ref received));
+        }
+
+        [Fact]
+        public void PrintheadStateReportsAFailedOrUnfinishedMeasurement()
+        {
+            string state = "";
+            ScriptedInterface failed = new ScriptedInterface();
+            foreach (string answer in new[] { "**********", "12345-7890", "1234567890" }) failed.Answers.Enqueue(answer);
+            Assert.Equal(-5, Connect(failed).GetPrintheadState(ref state));
+            Assert.Equal("---------", state);
+
+            ScriptedInterface unanswered = new ScriptedInterface();
+            foreach (string answer in new[] { "**********", null, "1234567890" }) unanswered.Answers.Enqueue(answer);
+            Assert.Equal(-4, Connect(unanswered).GetPrintheadState(ref state));
+
+            ScriptedInterface busy = new ScriptedInterface();
+            for (int i = 0; i <= 50; i++) busy.Answers.Enqueue("**********");
+            Assert.NotEqual(0, Connect(busy).GetPrintheadState(ref state));
+            Assert.Equal("---------", state);
+        }
+
+        [Fact]
+        public void RawDataThatCannotBeSentIsAnError()
+        {
+            ScriptedInterface port = new ScriptedInterface { Broken = true };
+            EasyPrinterComm printer = Connect(port);
+            byte[] data = new byte[] { 0x1B, (byte)'a' };
+            Assert.NotEqual(0, printer.SendPrinterData(ref data, 2, 10));
+            Assert.NotEqual(0, printer.SendPrinterData(ref data, 2));
+        }
+
+        [Fact]
+        public void PrintCardSendsOnlyTheFormFeed()
+        {
+            ScriptedInterface port = new ScriptedInterface();
+            port.OpenPort();
+            BasicPrinter printer = new BasicPrinter { ComPort = port };
+            Assert.Equal(0, printer.FeedCardFromHopper());
+            Assert.Equal(0, printer.PrintCard());
+            Assert.Equal(new[] { "\u001bc", "\f" }, port.Written);
         }
     }
 }

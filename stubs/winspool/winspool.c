@@ -9,6 +9,7 @@
  *                  mac, status: the status byte it answers, 0 when absent) and the settings
  *                  the commands change (energy, erasetype, erasearea, material);
  *   flash.bin      the flash image that the bootloader programmed.
+ * A printer whose printer.txt is gone is switched off: WritePrinter fails.
  * The bytes written are the printer's command stream; each query queues its answer, computed
  * from printer.txt, and ReadPrinter returns it. Unknown commands get no answer. After ESC $R
  * the printer runs its bootloader, which speaks AVR109 (set address, block load, exit).
@@ -213,7 +214,7 @@ static int printer_command(Printer *p, const unsigned char *cmd, int length)
         return 8;
     }
     if ((starts(cmd, length, "L1") || starts(cmd, length, "L2")) && length >= 14) {
-        set_state(p, "erasetype", cmd[1] == '2' ? "1" : "0", 1);
+        set_state(p, "erasetype", (const char *)cmd + 1, 1);
         set_state(p, "erasearea", (const char *)cmd + 2, 12);
         return 15;
     }
@@ -296,8 +297,12 @@ uint32_t SetPrinterData(void *handle, const char *name, uint32_t type, const uns
 int WritePrinter(void *handle, const unsigned char *data, int32_t length, int32_t *written)
 {
     Printer *p = handle;
+    struct stat st;
+    char file[4200];
     *written = 0;
     if (!p) return 0;
+    path_of(p, "printer.txt", file, sizeof file);
+    if (stat(file, &st) != 0) return 0;
     for (int i = 0; i < length;)
         i += p->bootloader ? bootloader_command(p, data + i, length - i) : printer_command(p, data + i, length - i);
     *written = length;

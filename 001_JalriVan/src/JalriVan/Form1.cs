@@ -691,7 +691,7 @@ namespace JalriVan
             }
             catch
             {
-                numPrintEnd.Value = numPrintEnd.Minimum;
+                numPrintEnd.Value = numPrintEnd.Maximum;
             }
 
             try
@@ -700,7 +700,7 @@ namespace JalriVan
             }
             catch
             {
-                numEraseStart.Value = numEraseStart.Maximum;
+                numEraseStart.Value = numEraseStart.Minimum;
             }
             try
             {
@@ -824,23 +824,26 @@ namespace JalriVan
 
                     // On the success path the port stays open and the controls stay disabled.
                     // Loader_ProgressChanged closes the port and re-enables them when the load
-                    // finishes or fails.
+                    // finishes or fails. A failed reboot or a failed start does it here.
                     if (Error == (Int16)AVRBootLoaderTask.ThreadErrorCodes.NO_ERROR)
                     {
                         _Loader.ProgressChanged += new AVRBootLoaderTask.ProgressChangedEventHandler(Loader_ProgressChanged);
 
                         Error = (Int16)_Loader.AvrBootloaderProgram(frmLoader.FirmwareFilename);
+                    }
 
-                        if (Error != 0)
-                        {
-                            System.Windows.Forms.MessageBox.Show("Firmwarefile could not be loaded!", "Error Firmwareloader", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            Error = (int)PrinterError.ERROR_BOOTLADER;
-                            EnableInterface();
-                        }
+                    if (Error != 0)
+                    {
+                        _Loader.ProgressChanged -= new AVRBootLoaderTask.ProgressChangedEventHandler(Loader_ProgressChanged);
+                        CloseInterface();
+                        System.Windows.Forms.MessageBox.Show("Firmwarefile could not be loaded!", "Error Firmwareloader", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        Error = (int)PrinterError.ERROR_BOOTLADER;
+                        EnableInterface();
                     }
                 }
                 else
                 {
+                    CloseInterface();
                     System.Windows.Forms.MessageBox.Show("Firmwarefile does not exist!", "Error Firmwarefile", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     EnableInterface();
                 }

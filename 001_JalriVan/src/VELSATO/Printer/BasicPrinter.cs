@@ -93,12 +93,13 @@ namespace VELSATO.Printer
             {
                 if (value != _comPort)
                 {
-                    // _comPort is replaced before the handler is wired, so a null value throws
-                    // here after the field has already changed.
+                    // The handler is detached from the previous port before it is replaced. A
+                    // null value throws below, after the field has already changed.
+                    if (_comPort != null)
+                    {
+                        _comPort.DataReceived -= this.aktHandler;
+                    }
                     _comPort = value;
-                    // The old handler is detached from the new port, not the previous one, so a
-                    // previous port keeps calling this instance if it is still open.
-                    _comPort.DataReceived -= this.aktHandler;
                     // A fresh delegate is made for each port; removing it later needs this exact
                     // instance, which is why it is kept in aktHandler.
                     this.aktHandler = new DataReceivedEventHandler(_comPort_DataReceived);
@@ -289,10 +290,11 @@ namespace VELSATO.Printer
 		protected void DoMessageEvent(object sender, PrinterMessageEventArgs e)
 		{
 			// Pass on event.
-			if (_MessageEventHandler != null && _MessageToStateHandler)
+			PrinterMessageEventHandler handler = _MessageEventHandler;
+			if (handler != null && _MessageToStateHandler)
 			{
                 // Handlers run on whatever thread raised DataReceived, not on the UI thread.
-                _MessageEventHandler(sender, e);
+                handler(sender, e);
 			}
 		}
 
@@ -369,6 +371,7 @@ namespace VELSATO.Printer
         /// </returns>
         protected virtual int DataToSend(byte[] bInData, int iInDataLen, int iRecvLen, int iID, int iTimeout = -1)
         {
+            int ier = 0;
             // Copies the caller's whole array to the start of bCmdData; when it is bCmdData
             // itself, the copy is onto itself and leaves it unchanged.
             bInData.CopyTo(bCmdData, 0);
@@ -378,15 +381,19 @@ namespace VELSATO.Printer
                 CreateWaitAnswerSemaphore();
                 if (iTimeout > 0)
                 {
-                    // Unlike the string overload, the return value of SendWithReceive is ignored
-                    // and the wait happens even if sending failed.
-                    _comPort.SendWithReceive(bCmdData, iInDataLen, iRecvLen, iTimeout);
+                    // As in the string overload, the reply is awaited only when the send
+                    // succeeded; otherwise the port's error code is returned.
+                    ier = _comPort.SendWithReceive(bCmdData, iInDataLen, iRecvLen, iTimeout);
                     _SemTimeout = iTimeout;
                 }
                 else
                 {
-                    _comPort.SendWithReceive(bCmdData, iInDataLen, iRecvLen);
+                    ier = _comPort.SendWithReceive(bCmdData, iInDataLen, iRecvLen);
                     _SemTimeout = _comPort.Timeout * 2;
+                }
+                if (ier != 0)
+                {
+                    return ier;
                 }
                 if (WaitForSyncAnswer())
                 {
@@ -396,10 +403,9 @@ namespace VELSATO.Printer
             }
             else
             {
-                // The send result is ignored, so this path always returns 0.
-                _comPort.Send(bCmdData, iInDataLen);
+                ier = _comPort.Send(bCmdData, iInDataLen);
             }
-            return 0;
+            return ier;
         }
         
         /// <summary>
@@ -699,9 +705,8 @@ namespace VELSATO.Printer
         /// PrinterError.NOT_AVAILABLE</returns>
         public virtual int PrintCard()
         {
-            // Appends form feed (12) to whatever is already in strCommand, so the last command
-            // built by another method is sent again with it.
-            strCommand += ((char)12).ToString();
+            // Sends the form feed (12) alone, not after the last command built by another method.
+            strCommand = ((char)12).ToString();
             // The length counts characters; it matches bytes only while every character fits in
             // one byte.
             return DataToSend(strCommand, strCommand.Length, 0, 0);

@@ -230,8 +230,8 @@ namespace VELSATO.Printer
                 iRet = DataToSend(strCommand, strCommand.Length, 13, 0, -1);
                 if (iRet == 0)
                 {
-                    // Only '1' counts as permanent; any other flag byte reads as non-permanent.
-                    bPermanentErase = bRetData[0] == (char)0x31 ? true : false;                    
+                    // The flag is the erase kind that was set: only '2' counts as permanent.
+                    bPermanentErase = bRetData[0] == (char)0x32 ? true : false;                    
                     FromX = ((int)bRetData[2] - 48) + 10 * ((int)bRetData[1] - 48);
                     FromY = ((int)bRetData[6] - 48) + 10 * ((int)bRetData[5] - 48) + 100 * ((int)bRetData[4] - 48) + 1000 * ((int)bRetData[3] - 48);
                     ToX = ((int)bRetData[8] - 48) + 10 * ((int)bRetData[7] - 48);
@@ -507,16 +507,23 @@ namespace VELSATO.Printer
                                 else
                                 {
                                     iRet = 0;
-                                    break;
                                 }
+                                break;
                             }
                         }
                         else
                         {
                             State = "---------";
                             iRet = -4;
+                            break;
                         }
                         Thread.Sleep(250);
+                    }
+                    // Still measuring after the last poll: the measurement did not finish.
+                    if (State.Contains("*"))
+                    {
+                        State = "---------";
+                        iRet = -6;
                     }
                 }
                 else
@@ -1026,6 +1033,12 @@ namespace VELSATO.Printer
             // maxY starts at 100 and minY at 999, so an image set that ends above line 100 still
             // yields a band reaching to 100; with a single bitmap at PosY 200 and height 300 the
             // band is 200..500.
+            // A bitmap reaching past the card's last line ends the band there, so the crop below
+            // starts at the canvas' top row.
+            if (maxY > CARD_HEIGHT)
+            {
+                maxY = CARD_HEIGHT;
+            }
             uint iHeight = maxY - minY;
             // The height is capped so the cropped rectangle stays inside the 1150-line canvas;
             // Clone throws if the rectangle leaves the bitmap.
@@ -1037,6 +1050,7 @@ namespace VELSATO.Printer
             // maxY on the card begins at CARD_HEIGHT - maxY in the bitmap.
             Bitmap bmPrint = _PrintDC.Clone(new Rectangle(0, CARD_HEIGHT-(int)maxY, (int)maxX, (int)iHeight), _PrintDC.PixelFormat);
             Bitmap b = CopyToBpp(bmPrint, 1);
+            bmPrint.Dispose();
             byte[] Bmap = null;
                             
             int Width = 0, Height = 0, Stride = 0;
