@@ -41,6 +41,10 @@ namespace SharpSetup.Prerequisites.Base
     /// The currently executed prerequisite
     /// </summary>
     IPrerequisite currentPrerequisite;
+    /// <summary>
+    /// The status message of the running step (installing or downloading)
+    /// </summary>
+    string currentMessage;
 
     /// <summary>
     /// The ordered prerequisites
@@ -105,7 +109,8 @@ namespace SharpSetup.Prerequisites.Base
           try
           {
             currentPrerequisite = p;
-            ReportProgressGenericMessage(p, Resources.PrerequisiteManager_Installing);
+            currentMessage = Resources.PrerequisiteManager_Installing;
+            ReportProgressGenericMessage(p, currentMessage);
             p.Install();
             ReportProgressGenericMessage(p, string.Empty);
           }
@@ -132,7 +137,8 @@ namespace SharpSetup.Prerequisites.Base
           try
           {
             currentPrerequisite = p;
-            ReportProgressGenericMessage(p, Resources.PrerequisiteManager_Downloading);
+            currentMessage = Resources.PrerequisiteManager_Downloading;
+            ReportProgressGenericMessage(p, currentMessage);
             p.Download();
             ReportProgressGenericMessage(p, string.Empty);
           }
@@ -179,7 +185,7 @@ namespace SharpSetup.Prerequisites.Base
         e = new PrerequisiteProgressEventArgs();
         e.Filename = null;
         e.Description = string.Format(System.Globalization.CultureInfo.CurrentCulture,
-          Resources.PrerequisiteManager_Installing, currentPrerequisite.NameToInstall);
+          currentMessage, currentPrerequisite.NameToInstall);
         Progress(sender, e);
       }
     }

@@ -127,9 +127,9 @@ namespace SharpSetup.Prerequisites.Providers
           ?? ("SharpSetup Installer/" + InternalHelper.getFileVersion().ToString(2));
         wc.DownloadProgressChanged += new DownloadProgressChangedEventHandler(wc_DownloadProgressChanged);
         wc.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(wc_DownloadFileCompleted);
-        wc.DownloadFileAsync(new Uri(url, UriKind.Absolute), file + ".part");
         downloadInProgress = true;
         exception = null;
+        wc.DownloadFileAsync(new Uri(url, UriKind.Absolute), file + ".part");
         while (downloadInProgress && !cancelling)
         {
           System.Threading.Thread.Sleep(100);
@@ -139,8 +139,10 @@ namespace SharpSetup.Prerequisites.Providers
         if (cancelling)
         {
           wc.CancelAsync();
+          wc.Dispose();
           throw new MsiException(1602u);
         }
+        wc.Dispose();
 
         // Success?
         if (exception == null)
@@ -213,7 +215,8 @@ namespace SharpSetup.Prerequisites.Providers
     /// <param name="e">The <see cref="System.Net.DownloadProgressChangedEventArgs"/> instance containing the event data.</param>
     void wc_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
     {
-      PrerequisiteManager.Instance.ReportProgress(this, currentFileId, (int)((e.BytesReceived) * 1000000L / e.TotalBytesToReceive));
+      // Without a known length (0 or -1) the progress is reported as unknown (-1).
+      PrerequisiteManager.Instance.ReportProgress(this, currentFileId, e.TotalBytesToReceive > 0 ? (int)((e.BytesReceived) * 1000000L / e.TotalBytesToReceive) : -1);
     }
     #endregion WebClient events
   }
