@@ -34,7 +34,7 @@ namespace JalriVan
 
         #region Enums
 
-        #region DriverErrorenofen
+        #region DriverErrors
 
         /// <summary>
         /// Printererors
@@ -129,7 +129,7 @@ namespace JalriVan
 
             #endregion
 
-            #region Constructorsenofen
+            #region Constructors
 
             /// <summary>
             /// Standard constructor
