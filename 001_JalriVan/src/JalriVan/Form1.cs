@@ -529,10 +529,10 @@ namespace JalriVan
             // parity and one stop bit.
             _PInterface.Port = _PrinterConnectionString.Replace(":", "");
 
-            ((SerialInterface)_PInterface).ComBaudRate = (int)57600;
-            ((SerialInterface)_PInterface).ComDataBits = (int)8;
-            ((SerialInterface)_PInterface).ComParity = (Parity)Parity.None;
-            ((SerialInterface)_PInterface).ComStopBits = (StopBits)StopBits.One;
+            ((SerialInterface)_PInterface).ComBaudRate = 57600;
+            ((SerialInterface)_PInterface).ComDataBits = 8;
+            ((SerialInterface)_PInterface).ComParity = Parity.None;
+            ((SerialInterface)_PInterface).ComStopBits = StopBits.One;
             ((SerialInterface)_PInterface).MinDataToRead = 1;
             ((SerialInterface)_PInterface).Timeout = 5000;
 
@@ -564,9 +564,7 @@ namespace JalriVan
 
 
             PRINTER_DEFAULTS DefaultAttribs;
-            Int32 Error = 0;
 
-            UInt32 TryError = 0;
             UInt32 RegType = 0;
             UInt32 RegNeeded = 0;
 
@@ -578,7 +576,7 @@ namespace JalriVan
             #region Begin
 
             // DesiredAccess stays 0 here, which is enough for reading with GetPrinterData.
-            Error = OpenPrinter(_PrinterName, out _hPrinterDC, ref (DefaultAttribs));
+            OpenPrinter(_PrinterName, out _hPrinterDC, ref DefaultAttribs);
 
             if (_hPrinterDC != IntPtr.Zero)
             {
@@ -588,9 +586,9 @@ namespace JalriVan
                 // The buffer holds 4 bytes, of which only the low two are used, little-endian.
                 // Example: bytes 231, 3 give 231 + 3 * 256 = 999. A value stored wider than 4
                 // bytes makes the call fail and counts as a read error.
-                if ((TryWin32Error = TryError = GetPrinterData(_hPrinterDC, "cfgErasingArea1", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
+                if ((TryWin32Error = GetPrinterData(_hPrinterDC, "cfgErasingArea1", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
                 {
-                    _EraseAreaStart = (int)RegData[0] + (int)RegData[1] * 256;
+                    _EraseAreaStart = RegData[0] + RegData[1] * 256;
                 }
                 else
                 {
@@ -599,9 +597,9 @@ namespace JalriVan
                 #endregion
 
                 #region Erasingarea end y
-                if ((TryWin32Error = TryError = GetPrinterData(_hPrinterDC, "cfgErasingArea2", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
+                if ((TryWin32Error = GetPrinterData(_hPrinterDC, "cfgErasingArea2", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
                 {
-                    _EraseAreaEnd = (int)RegData[0] + (int)RegData[1] * 256;
+                    _EraseAreaEnd = RegData[0] + RegData[1] * 256;
                 }
                 else
                 {
@@ -610,9 +608,9 @@ namespace JalriVan
                 #endregion
 
                 #region Printarea start y
-                if ((TryWin32Error = TryError = GetPrinterData(_hPrinterDC, "cfgPrintingArea1", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
+                if ((TryWin32Error = GetPrinterData(_hPrinterDC, "cfgPrintingArea1", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
                 {
-                    _PrintAreaStart = (int)RegData[0] + (int)RegData[1] * 256;
+                    _PrintAreaStart = RegData[0] + RegData[1] * 256;
                 }
                 else
                 {
@@ -621,9 +619,9 @@ namespace JalriVan
                 #endregion
 
                 #region Printarea end y
-                if ((TryWin32Error = TryError = GetPrinterData(_hPrinterDC, "cfgPrintingArea2", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
+                if ((TryWin32Error = GetPrinterData(_hPrinterDC, "cfgPrintingArea2", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
                 {
-                    _PrintAreaEnd = (int)RegData[0] + (int)RegData[1] * 256;
+                    _PrintAreaEnd = RegData[0] + RegData[1] * 256;
                 }
                 else
                 {
@@ -723,7 +721,6 @@ namespace JalriVan
         private void RegSetPrinterInfo()
         {
             int Err = 0;
-            Int32 Error = 0;
             PRINTER_DEFAULTS DefaultAttribs;
             DefaultAttribs = new PRINTER_DEFAULTS();
             byte[] RegData = new byte[4];
@@ -732,7 +729,7 @@ namespace JalriVan
             // SetPrinterData needs administrator access on the handle. If the printer cannot be
             // opened this way, the handle stays zero and the write is reported as failed.
             DefaultAttribs.DesiredAccess = PRINTER_ALL_ACCESS;
-            Error = OpenPrinter(_PrinterName, out _hPrinterDC, ref (DefaultAttribs));
+            OpenPrinter(_PrinterName, out _hPrinterDC, ref DefaultAttribs);
 
             if (_hPrinterDC != IntPtr.Zero)
             {
@@ -818,18 +815,18 @@ namespace JalriVan
                     {
                         // PrinterReboot's result decides whether programming starts. The
                         // one-second sleep that follows blocks the UI thread.
-                        Error = (Int16)_Printer.PrinterReboot();
+                        Error = _Printer.PrinterReboot();
                         Thread.Sleep(1000);
                     }
 
                     // On the success path the port stays open and the controls stay disabled.
                     // Loader_ProgressChanged closes the port and re-enables them when the load
                     // finishes or fails. A failed reboot or a failed start does it here.
-                    if (Error == (Int16)AVRBootLoaderTask.ThreadErrorCodes.NO_ERROR)
+                    if (Error == (int)AVRBootLoaderTask.ThreadErrorCodes.NO_ERROR)
                     {
                         _Loader.ProgressChanged += new AVRBootLoaderTask.ProgressChangedEventHandler(Loader_ProgressChanged);
 
-                        Error = (Int16)_Loader.AvrBootloaderProgram(frmLoader.FirmwareFilename);
+                        Error = _Loader.AvrBootloaderProgram(frmLoader.FirmwareFilename);
                     }
 
                     if (Error != 0)

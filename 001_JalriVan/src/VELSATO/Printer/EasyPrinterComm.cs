@@ -231,11 +231,11 @@ namespace VELSATO.Printer
                 if (iRet == 0)
                 {
                     // The flag is the erase kind that was set: only '2' counts as permanent.
-                    bPermanentErase = bRetData[0] == (char)0x32 ? true : false;                    
-                    FromX = ((int)bRetData[2] - 48) + 10 * ((int)bRetData[1] - 48);
-                    FromY = ((int)bRetData[6] - 48) + 10 * ((int)bRetData[5] - 48) + 100 * ((int)bRetData[4] - 48) + 1000 * ((int)bRetData[3] - 48);
-                    ToX = ((int)bRetData[8] - 48) + 10 * ((int)bRetData[7] - 48);
-                    ToY = ((int)bRetData[12] - 48) + 10 * ((int)bRetData[11] - 48) + 100 * ((int)bRetData[10] - 48) + 1000 * ((int)bRetData[9] - 48);
+                    bPermanentErase = bRetData[0] == (char)0x32;
+                    FromX = (bRetData[2] - 48) + 10 * (bRetData[1] - 48);
+                    FromY = (bRetData[6] - 48) + 10 * (bRetData[5] - 48) + 100 * (bRetData[4] - 48) + 1000 * (bRetData[3] - 48);
+                    ToX = (bRetData[8] - 48) + 10 * (bRetData[7] - 48);
+                    ToY = (bRetData[12] - 48) + 10 * (bRetData[11] - 48) + 100 * (bRetData[10] - 48) + 1000 * (bRetData[9] - 48);
                     return 0;
                 }
                 return -2;
@@ -1018,7 +1018,7 @@ namespace VELSATO.Printer
                 }
                 DitherTool = null;
                 bmSized.Dispose();
-                DCGraphic.DrawImage(bmCopy, (BMap.PosX * 8), 1150 - (BMap.Height) - BMap.PosY);
+                DCGraphic.DrawImage(bmCopy, (BMap.PosX * 8), CARD_HEIGHT - BMap.Height - BMap.PosY);
                 bmCopy.Dispose();
             }
             DCGraphic.Dispose();
@@ -1046,7 +1046,7 @@ namespace VELSATO.Printer
             {
                 iHeight = (uint)_PrintDC.Height - minY - 1;
             }
-            // The canvas was drawn bottom-up (y = 1150 - Height - PosY), so the band from minY to
+            // The canvas was drawn bottom-up (y = CARD_HEIGHT - Height - PosY), so the band from minY to
             // maxY on the card begins at CARD_HEIGHT - maxY in the bitmap.
             Bitmap bmPrint = _PrintDC.Clone(new Rectangle(0, CARD_HEIGHT-(int)maxY, (int)maxX, (int)iHeight), _PrintDC.PixelFormat);
             Bitmap b = CopyToBpp(bmPrint, 1);
