@@ -151,7 +151,7 @@ namespace JalriVan
         public String[] _CmdArgs;
         private String _PrinterName = "";
         private String _PrinterConnectionString = "";
-        private IntPtr _hPrinterDC = IntPtr.Zero;
+        private IntPtr _hPrinter = IntPtr.Zero;
 
         private int _EraseAreaStart;
         private int _EraseAreaEnd;
@@ -576,9 +576,9 @@ namespace JalriVan
             #region Begin
 
             // DesiredAccess stays 0 here, which is enough for reading with GetPrinterData.
-            OpenPrinter(_PrinterName, out _hPrinterDC, ref DefaultAttribs);
+            OpenPrinter(_PrinterName, out _hPrinter, ref DefaultAttribs);
 
-            if (_hPrinterDC != IntPtr.Zero)
+            if (_hPrinter != IntPtr.Zero)
             {
                 Err = 0;
 
@@ -586,7 +586,7 @@ namespace JalriVan
                 // The buffer holds 4 bytes, of which only the low two are used, little-endian.
                 // Example: bytes 231, 3 give 231 + 3 * 256 = 999. A value stored wider than 4
                 // bytes makes the call fail and counts as a read error.
-                if ((TryWin32Error = GetPrinterData(_hPrinterDC, "cfgErasingArea1", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
+                if ((TryWin32Error = GetPrinterData(_hPrinter, "cfgErasingArea1", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
                 {
                     _EraseAreaStart = RegData[0] + RegData[1] * 256;
                 }
@@ -597,7 +597,7 @@ namespace JalriVan
                 #endregion
 
                 #region Erasingarea end y
-                if ((TryWin32Error = GetPrinterData(_hPrinterDC, "cfgErasingArea2", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
+                if ((TryWin32Error = GetPrinterData(_hPrinter, "cfgErasingArea2", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
                 {
                     _EraseAreaEnd = RegData[0] + RegData[1] * 256;
                 }
@@ -608,7 +608,7 @@ namespace JalriVan
                 #endregion
 
                 #region Printarea start y
-                if ((TryWin32Error = GetPrinterData(_hPrinterDC, "cfgPrintingArea1", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
+                if ((TryWin32Error = GetPrinterData(_hPrinter, "cfgPrintingArea1", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
                 {
                     _PrintAreaStart = RegData[0] + RegData[1] * 256;
                 }
@@ -619,7 +619,7 @@ namespace JalriVan
                 #endregion
 
                 #region Printarea end y
-                if ((TryWin32Error = GetPrinterData(_hPrinterDC, "cfgPrintingArea2", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
+                if ((TryWin32Error = GetPrinterData(_hPrinter, "cfgPrintingArea2", out RegType, RegData, (UInt32)RegData.Length, out RegNeeded)) == 0)
                 {
                     _PrintAreaEnd = RegData[0] + RegData[1] * 256;
                 }
@@ -712,9 +712,9 @@ namespace JalriVan
 
             #region End
 
-            ClosePrinter(_hPrinterDC);
+            ClosePrinter(_hPrinter);
 
-            _hPrinterDC = IntPtr.Zero;
+            _hPrinter = IntPtr.Zero;
             #endregion
         }
 
@@ -729,9 +729,9 @@ namespace JalriVan
             // SetPrinterData needs administrator access on the handle. If the printer cannot be
             // opened this way, the handle stays zero and the write is reported as failed.
             DefaultAttribs.DesiredAccess = PRINTER_ALL_ACCESS;
-            OpenPrinter(_PrinterName, out _hPrinterDC, ref DefaultAttribs);
+            OpenPrinter(_PrinterName, out _hPrinter, ref DefaultAttribs);
 
-            if (_hPrinterDC != IntPtr.Zero)
+            if (_hPrinter != IntPtr.Zero)
             {
                 Err = 0;
 
@@ -745,7 +745,7 @@ namespace JalriVan
                 // and stay zero from the array's creation, so the value is stored as a 4-byte
                 // little-endian REG_DWORD.
                 ConvertIntTo2Bytes((int)numEraseStart.Value, RegData);
-                if (SetPrinterData(_hPrinterDC, "cfgErasingArea1", REG_DWORD, RegData, (UInt32)RegData.Length) != 0)
+                if (SetPrinterData(_hPrinter, "cfgErasingArea1", REG_DWORD, RegData, (UInt32)RegData.Length) != 0)
                 {
                     Err = -2;
                 }
@@ -753,7 +753,7 @@ namespace JalriVan
 
                 #region Erasearea end
                 ConvertIntTo2Bytes((int)numEraseEnd.Value, RegData);
-                if (SetPrinterData(_hPrinterDC, "cfgErasingArea2", REG_DWORD, RegData, (UInt32)RegData.Length) != 0)
+                if (SetPrinterData(_hPrinter, "cfgErasingArea2", REG_DWORD, RegData, (UInt32)RegData.Length) != 0)
                 {
                     Err = -2;
                 }
@@ -761,7 +761,7 @@ namespace JalriVan
 
                 #region Printarea start
                 ConvertIntTo2Bytes((int)numPrintStart.Value, RegData);
-                if (SetPrinterData(_hPrinterDC, "cfgPrintingArea1", REG_DWORD, RegData, (UInt32)RegData.Length) != 0)
+                if (SetPrinterData(_hPrinter, "cfgPrintingArea1", REG_DWORD, RegData, (UInt32)RegData.Length) != 0)
                 {
                     Err = -2;
                 }
@@ -769,7 +769,7 @@ namespace JalriVan
 
                 #region Printarea end
                 ConvertIntTo2Bytes((int)numPrintEnd.Value, RegData);
-                if (SetPrinterData(_hPrinterDC, "cfgPrintingArea2", REG_DWORD, RegData, (UInt32)RegData.Length) != 0)
+                if (SetPrinterData(_hPrinter, "cfgPrintingArea2", REG_DWORD, RegData, (UInt32)RegData.Length) != 0)
                 {
                     Err = -2;
                 }
@@ -785,9 +785,9 @@ namespace JalriVan
                 ShowErrorDlg("Error: Printer Setting could not be written!");
             }
 
-            ClosePrinter(_hPrinterDC);
+            ClosePrinter(_hPrinter);
 
-            _hPrinterDC = IntPtr.Zero;
+            _hPrinter = IntPtr.Zero;
         }
 
         /// <summary>
