@@ -1046,8 +1046,8 @@ namespace VELSATO.Printer
             {
                 iHeight = (uint)_PrintDC.Height - minY - 1;
             }
-            // The canvas was drawn bottom-up (y = CARD_HEIGHT - Height - PosY), so the band from minY to
-            // maxY on the card begins at CARD_HEIGHT - maxY in the bitmap.
+            // The canvas was drawn bottom-up (y = CARD_HEIGHT - Height - PosY), so the band from
+            // minY to maxY on the card begins at CARD_HEIGHT - maxY in the bitmap.
             Bitmap bmPrint = _PrintDC.Clone(new Rectangle(0, CARD_HEIGHT-(int)maxY, (int)maxX, (int)iHeight), _PrintDC.PixelFormat);
             Bitmap b = CopyToBpp(bmPrint, 1);
             bmPrint.Dispose();
